@@ -176,7 +176,12 @@ namespace UHF
 
 		public static int SetPrivacyByEPC_G2(ref byte adr, byte[] epc, byte eNum, byte[] password, byte maskMem, byte[] maskAdr, byte maskLen, byte[] maskData, ref int errorcode, int handle)
 		{
-			return TagJob(ref adr, handle, epc, eNum, password, maskMem, maskAdr, maskLen, maskData, ref errorcode, (t, s) => (t.Protected = s) ? 0 : 0x05);
+			return TagJob(ref adr, handle, epc, eNum, password, maskMem, maskAdr, maskLen, maskData, ref errorcode, (t, s) =>
+			{
+				if (!s) return 0x05;
+				t.Protected = true;
+				return 0;
+			});
 		}
 
 		public static int SetPrivacyWithoutEPC_G2(ref byte adr, byte[] password, ref int errorcode, int handle)
