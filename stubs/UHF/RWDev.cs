@@ -35,10 +35,11 @@ namespace UHF
 			if (ret != 0) return ret;
 			Tag tag = reader.Find(epc, eNum, maskMem, maskAdr, maskLen, maskData);
 			if (tag == null) return 0xFB;
-			bool secured = tag.Password(2).All(b => b == 0);
+			byte[] access = tag.Password(2);
+			bool secured = access.All(b => b == 0);
 			if (password != null && password.Any(b => b != 0))
 			{
-				if (!password.SequenceEqual(tag.Password(2))) return 0x05;
+				if (!password.SequenceEqual(access)) return 0x05;
 				secured = true;
 			}
 			ret = job(tag, secured);
