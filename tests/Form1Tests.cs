@@ -179,14 +179,14 @@ namespace UHFReader816Demo.Tests
 		[Fact]
 		public void WorkTimeIsSetThenRead()
 		{
-			Index("comboBox1", 3);
-			Index("comboBox2", 4);
-			Assert.EndsWith("设置成功 ", Click("button2"));
-			Index("comboBox1", 0);
-			Index("comboBox2", 0);
-			Assert.EndsWith("读取成功 ", Click("button1"));
-			Assert.Equal(3, Index("comboBox1"));
-			Assert.Equal(4, Index("comboBox2"));
+			Index("comboBox_account", 3);
+			Index("comboBox_usetime", 4);
+			Assert.EndsWith("设置成功 ", Click("btSetWorkTime"));
+			Index("comboBox_account", 0);
+			Index("comboBox_usetime", 0);
+			Assert.EndsWith("读取成功 ", Click("btGetWorkTime"));
+			Assert.Equal(3, Index("comboBox_account"));
+			Assert.Equal(4, Index("comboBox_usetime"));
 		}
 
 		[Fact]
@@ -209,7 +209,7 @@ namespace UHFReader816Demo.Tests
 		public void TagChosenByMaskIsWrittenAndRead()
 		{
 			WriteEpcAndSelect();
-			Tick("checkBox1");
+			Tick("checkBox_mask");
 			Assert.True(Get<TextBox>("maskData_textBox").Enabled);
 			Tick("R_EPC");
 			Set("maskadr_textbox", "0020");
@@ -267,7 +267,7 @@ namespace UHFReader816Demo.Tests
 		{
 			Write("btWrite", "C_Reserve", "0002", "12345678");
 			Tick("P_User");
-			Tick("Proect2");
+			Tick("Protect2");
 			Assert.EndsWith("设置读写保护状态，原因： 访问密码错误", Click("btSetProtectState"));
 			Set("Edit_AccessCode6", "12345678");
 			Assert.EndsWith("设置读写保护状态成功 ", Click("btSetProtectState"));

@@ -10,13 +10,13 @@ namespace UHFReader816Demo
 
 		private TextBox text_RDVersion, text_address, text_Serial, text_epc, maskadr_textbox, maskLen_textBox, maskData_textBox, text_WriteData, text_WordPtr, text_RWlen,
 			text_AccessCode2, textBox_pc, Edit_AccessCode6, text_DestroyCode, text_AccessCode3, text_WriteEPC, text_AccessCode4;
-		private ComboBox ComboBox_PowerDbm, ComboBox_dminfre, ComboBox_dmaxfre, comboBox_EPC, comboBox1, comboBox2;
+		private ComboBox ComboBox_PowerDbm, ComboBox_dminfre, ComboBox_dmaxfre, comboBox_EPC, comboBox_account, comboBox_usetime;
 		private RadioButton radioButton_band1, radioButton_band2, radioButton_band3, radioButton_band4, R_EPC, R_TID, R_User, C_Reserve, C_EPC, C_TID, C_User,
-			P_kill, p_pass, P_EPC, P_TID, P_User, NoProect2, Proect2, Always2, AlwaysNot2;
-		private CheckBox CheckBox_SameFre, checkBox1, checkBox_pc, check_selecttag;
+			P_kill, p_pass, P_EPC, P_TID, P_User, NoProtect2, Protect2, Always2, AlwaysNot2;
+		private CheckBox CheckBox_SameFre, checkBox_mask, checkBox_pc, check_selecttag;
 		private LogRichTextBox lrtxtLog;
 		private Button btGetInformation, btDefault, btaddress, btFreq, BT_DBM, btSerial, btSelectTag, btRead, btWrite, btBlockWrite, btBlockErase,
-			btSetProtectState, btDestroyCard, btWriteEPC_G2, btSetReadProtect_G2, btSetMultiReadProtect_G2, btExtRead, btExtWrite, button1, button2;
+			btSetProtectState, btDestroyCard, btWriteEPC_G2, btSetReadProtect_G2, btSetMultiReadProtect_G2, btExtRead, btExtWrite, btGetWorkTime, btSetWorkTime;
 
 		protected override void Dispose(bool disposing)
 		{
@@ -71,13 +71,13 @@ namespace UHFReader816Demo
 				radioButton_band3 = new RadioButton { Text = "韩国频段" }, radioButton_band4 = new RadioButton { Text = "欧洲频段" });
 			Row(reader, 160, "最低频率(信道):", ComboBox_dminfre = List(60, 64, 0, 0), "最高频率(信道):", ComboBox_dmaxfre = List(60, 64, 0, 19),
 				CheckBox_SameFre = new CheckBox { Text = "单频点" }, btFreq = new Button { Text = "设置频率" });
-			Row(reader, 200, "工作时间:", comboBox1 = List(60, 16, 0, 0), comboBox2 = List(60, 16, 1, 0), button1 = new Button { Text = "读取工作时间" },
-				button2 = new Button { Text = "设置工作时间" });
+			Row(reader, 200, "工作时间:", comboBox_account = List(60, 16, 0, 0), comboBox_usetime = List(60, 16, 1, 0), btGetWorkTime = new Button { Text = "读取工作时间" },
+				btSetWorkTime = new Button { Text = "设置工作时间" });
 
 			Row(tag, 10, "EPC号:", comboBox_EPC = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 260 }, btSelectTag = new Button { Text = "选择标签" },
 				text_epc = new TextBox { Width = 260 }, check_selecttag = new CheckBox { Text = "对选中的标签操作" });
 			Row(tag, 40, mask);
-			Row(mask, 18, checkBox1 = new CheckBox { Text = "使用掩码" }, R_EPC = new RadioButton { Text = "EPC区", Checked = true, Enabled = false },
+			Row(mask, 18, checkBox_mask = new CheckBox { Text = "使用掩码" }, R_EPC = new RadioButton { Text = "EPC区", Checked = true, Enabled = false },
 				R_TID = new RadioButton { Text = "TID区", Enabled = false }, R_User = new RadioButton { Text = "用户区", Enabled = false },
 				"起始位地址(HEX):", maskadr_textbox = new TextBox { Width = 50, Enabled = false }, "位长度(HEX):", maskLen_textBox = new TextBox { Width = 30, Enabled = false },
 				"掩码数据(HEX):", maskData_textBox = new TextBox { Width = 260, Enabled = false });
@@ -91,7 +91,7 @@ namespace UHFReader816Demo
 			Row(tag, 215, area, type);
 			Row(area, 18, P_kill = new RadioButton { Text = "销毁密码" }, p_pass = new RadioButton { Text = "访问密码" }, P_EPC = new RadioButton { Text = "EPC区" },
 				P_TID = new RadioButton { Text = "TID区" }, P_User = new RadioButton { Text = "用户区", Checked = true });
-			Row(type, 18, NoProect2 = new RadioButton { Text = "可写", Checked = true }, Proect2 = new RadioButton { Text = "安全状态下可写" },
+			Row(type, 18, NoProtect2 = new RadioButton { Text = "可写", Checked = true }, Protect2 = new RadioButton { Text = "安全状态下可写" },
 				Always2 = new RadioButton { Text = "永远可写" }, AlwaysNot2 = new RadioButton { Text = "永远不可写" });
 			Row(tag, 275, "访问密码:", Edit_AccessCode6 = new TextBox { Text = "00000000", Width = 80 }, btSetProtectState = new Button { Text = "设置保护" },
 				"销毁密码:", text_DestroyCode = new TextBox { Text = "00000000", Width = 80 }, btDestroyCard = new Button { Text = "销毁标签" });
@@ -119,9 +119,9 @@ namespace UHFReader816Demo
 			btSetMultiReadProtect_G2.Click += btSetMultiReadProtect_G2_Click;
 			btExtRead.Click += btExtRead_Click;
 			btExtWrite.Click += btExtWrite_Click;
-			button1.Click += button1_Click;
-			button2.Click += button2_Click;
-			checkBox1.CheckedChanged += checkBox1_CheckedChanged;
+			btGetWorkTime.Click += btGetWorkTime_Click;
+			btSetWorkTime.Click += btSetWorkTime_Click;
+			checkBox_mask.CheckedChanged += checkBox_mask_CheckedChanged;
 			checkBox_pc.CheckedChanged += checkBox_pc_CheckedChanged;
 			text_WriteData.TextChanged += text_WriteData_TextChanged;
 			C_EPC.CheckedChanged += C_EPC_CheckedChanged;

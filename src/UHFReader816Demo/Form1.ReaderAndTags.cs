@@ -257,9 +257,9 @@ namespace UHFReader816Demo
 			text_epc.Text=comboBox_EPC.Text;
 		}
 
-		private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
+		private void checkBox_mask_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if(checkBox1.Checked)
+			if(checkBox_mask.Checked)
 			{
 				maskadr_textbox.Enabled=true;
 				maskLen_textBox.Enabled=true;
@@ -298,7 +298,7 @@ namespace UHFReader816Demo
 
 			
 		
-			if(checkBox1.Checked)
+			if(checkBox_mask.Checked)
 			{
                 if (maskadr_textbox.Text == "" || maskLen_textBox.Text == "" || maskData_textBox.Text == "")
                 {
@@ -420,7 +420,7 @@ namespace UHFReader816Demo
             byte Masklen = 0;
             byte[] Maskdat = new byte[100];
 
-            if (checkBox1.Checked)
+            if (checkBox_mask.Checked)
             {
                 if (maskadr_textbox.Text == "" || maskLen_textBox.Text == "" || maskData_textBox.Text == "")
                     return;
@@ -593,7 +593,7 @@ namespace UHFReader816Demo
             byte Masklen = 0;
             byte[] Maskdat = new byte[100];
 			
-			if(checkBox1.Checked)
+			if(checkBox_mask.Checked)
 			{
                 if (maskadr_textbox.Text == "" || maskLen_textBox.Text == "" || maskData_textBox.Text == "")
 					return;
@@ -713,7 +713,7 @@ namespace UHFReader816Demo
 			
 			text_WriteData.Text="";
 			
-			if(checkBox1.Checked)
+			if(checkBox_mask.Checked)
 			{
                 if (maskadr_textbox.Text == "" || maskLen_textBox.Text == "" || maskData_textBox.Text == "")
 					return;
@@ -804,7 +804,7 @@ namespace UHFReader816Demo
             byte Masklen = 0;
             byte[] Maskdat = new byte[100];
 
-			if(checkBox1.Checked)
+			if(checkBox_mask.Checked)
 			{
                 if (maskadr_textbox.Text.Length != 4 || maskLen_textBox.Text.Length != 2 || maskData_textBox.Text.Length % 2 != 0 || maskData_textBox.Text.Length == 0)
 				{
@@ -881,11 +881,11 @@ namespace UHFReader816Demo
 
 		
 			
-			if(NoProect2.Checked)
+			if(NoProtect2.Checked)
 			{
 				Select=0;
 			}
-			else if (Proect2.Checked)
+			else if (Protect2.Checked)
 			{
 				Select = 2;
 				
@@ -940,7 +940,7 @@ namespace UHFReader816Demo
             byte Masklen = 0;
             byte[] Maskdat = new byte[100];
 
-			if(checkBox1.Checked)
+			if(checkBox_mask.Checked)
 			{
                 if (maskadr_textbox.Text.Length != 4 || maskLen_textBox.Text.Length != 2 || maskData_textBox.Text.Length % 2 != 0 || maskData_textBox.Text.Length == 0)
 				{
@@ -1079,7 +1079,7 @@ namespace UHFReader816Demo
             byte Masklen = 0;
             byte[] Maskdat = new byte[100];
 
-			if(checkBox1.Checked)
+			if(checkBox_mask.Checked)
 			{
                 if (maskadr_textbox.Text.Length != 4 || maskLen_textBox.Text.Length != 2 || maskData_textBox.Text.Length % 2 != 0 || maskData_textBox.Text.Length == 0)
 				{

@@ -152,7 +152,7 @@ namespace UHFReader816Demo
             byte[] maskdata = new byte[100];
 
             text_WriteData.Text = "";
-            if (checkBox1.Checked)
+            if (checkBox_mask.Checked)
             {
                 if (maskadr_textbox.Text == "" || maskLen_textBox.Text == "" || maskData_textBox.Text == "")
                 {
@@ -229,7 +229,7 @@ namespace UHFReader816Demo
             byte masklen = 0;
             byte[] maskdata = new byte[100];
 
-            if (checkBox1.Checked)
+            if (checkBox_mask.Checked)
             {
                 if (maskadr_textbox.Text == "" || maskLen_textBox.Text == "" || maskData_textBox.Text == "")
                 {
@@ -304,13 +304,13 @@ namespace UHFReader816Demo
             WriteLog(lrtxtLog, strLog, 0);
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btSetWorkTime_Click(object sender, EventArgs e)
         {
             byte account = 0;
             byte usetime = 0;
 
-            account = Convert.ToByte(comboBox1.SelectedIndex);
-            usetime = Convert.ToByte(comboBox2.SelectedIndex + 1);
+            account = Convert.ToByte(comboBox_account.SelectedIndex);
+            usetime = Convert.ToByte(comboBox_usetime.SelectedIndex + 1);
             fCmdRet = RWDev.SetWorkTime(ref fComAdr, account, usetime, frmcomportindex);
             if (fCmdRet != 0)
             {
@@ -323,7 +323,7 @@ namespace UHFReader816Demo
             WriteLog(lrtxtLog, strLog1, 0);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btGetWorkTime_Click(object sender, EventArgs e)
         {
             byte account = 0;
             byte usetime = 0;
@@ -335,8 +335,8 @@ namespace UHFReader816Demo
                 WriteLog(lrtxtLog, strLog, 1);
                 return;
             }
-            comboBox1.SelectedIndex = account;
-            comboBox2.SelectedIndex = usetime - 1;
+            comboBox_account.SelectedIndex = account;
+            comboBox_usetime.SelectedIndex = usetime - 1;
 
             string strLog1 = "读取成功 ";
             WriteLog(lrtxtLog, strLog1, 0);
