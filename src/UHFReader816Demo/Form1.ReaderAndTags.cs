@@ -85,14 +85,14 @@ namespace UHFReader816Demo
 
 		private void btDefault_Click(object sender, System.EventArgs e)
 		{
-			byte i, j;
-			byte fre_High = 0x40;
-			byte fre_Low = 0x13;
-			 i = 0;
-			j = 0x1A;//默认
+			byte adr, power;
+			byte dminfre = 0x40;
+			byte dmaxfre = 0x13;
+			 adr = 0;
+			power = 0x1A;//默认
 			byte intscantime=10;
 			
-			fCmdRet = UHF.RWDev.SetAddress(ref fComAdr,i,frmcomportindex);   //地址
+			fCmdRet = UHF.RWDev.SetAddress(ref fComAdr,adr,frmcomportindex);   //地址
 			
 			if(fCmdRet!=0)
 			{	
@@ -106,7 +106,7 @@ namespace UHFReader816Demo
 			}
 
 
-			fCmdRet = UHF.RWDev.SetRfPower(ref fComAdr, j, frmcomportindex);      //功率
+			fCmdRet = UHF.RWDev.SetRfPower(ref fComAdr, power, frmcomportindex);      //功率
 			if(fCmdRet!=0)
 			{	
 				string strLog = "设置功率失败，原因： " + GetReturnCodeDesc(fCmdRet);
@@ -120,7 +120,7 @@ namespace UHFReader816Demo
 
 
 
-            fCmdRet = UHF.RWDev.SetRegion(ref fComAdr, fre_Low, fre_High, frmcomportindex);   //设置频段
+            fCmdRet = UHF.RWDev.SetRegion(ref fComAdr, dmaxfre, dminfre, frmcomportindex);   //设置频段
 			if(fCmdRet!=0)
 			{	
 				string strLog = "设置频率失败，原因： " + GetReturnCodeDesc(fCmdRet);
@@ -149,9 +149,9 @@ namespace UHFReader816Demo
 		
 		private void btaddress_Click(object sender, System.EventArgs e)
 		{
-			byte p = System.Convert.ToByte(text_address.Text,16);
+			byte adr = System.Convert.ToByte(text_address.Text,16);
 
-			fCmdRet=UHF.RWDev.SetAddress(ref fComAdr,p,frmcomportindex);
+			fCmdRet=UHF.RWDev.SetAddress(ref fComAdr,adr,frmcomportindex);
 			if (fCmdRet!=0)
 			{
 				string strLog = "设置读写器地址失败，原因： " + GetReturnCodeDesc(fCmdRet);
@@ -191,9 +191,9 @@ namespace UHFReader816Demo
 
 		private void BT_DBM_Click(object sender, System.EventArgs e)
         {
-            byte p0 = System.Convert.ToByte(ComboBox_PowerDbm.Text);            //功率
+            byte power = System.Convert.ToByte(ComboBox_PowerDbm.Text);            //功率
 
-            fCmdRet = UHF.RWDev.SetRfPower(ref fComAdr, p0, frmcomportindex);
+            fCmdRet = UHF.RWDev.SetRfPower(ref fComAdr, power, frmcomportindex);
 			if(fCmdRet!=0)
 			{
 				string strLog = "设置功率失败，原因： " + GetReturnCodeDesc(fCmdRet);
@@ -499,8 +499,8 @@ namespace UHFReader816Demo
                 Writedata = HexStringToByteArray(textBox_pc.Text + str1);
             }
 
-            int i1;
-            for (i1 = 0; i1 < 10; i1++)
+            int i;
+            for (i = 0; i < 10; i++)
             {
                 fCmdRet = UHF.RWDev.WriteData_G2(ref fComAdr, EPC, Writedatalen, Num, Bank, Wordptr, Writedata, fPassWord, Maskmem, Maskadr, Masklen, Maskdat, ref ferrorcode, frmcomportindex);
                 if (fCmdRet == 0) break;

@@ -141,11 +141,11 @@ namespace UHFReader816Demo
         private void btExtRead_Click(object sender, EventArgs e)
         {
             byte Target;
-            byte ENum = 0;
+            byte RWLen = 0;
             byte MemBank = 0;
             byte[] wordptr = new byte[2];
-            string LenStr = "";
-            byte[] Numinventory_data = new byte[320];
+            string str = "";
+            byte[] Data = new byte[320];
             byte maskflag = 0;
             byte[] maskadr = new byte[2];
             byte masklen = 0;
@@ -169,12 +169,12 @@ namespace UHFReader816Demo
             }
             else
             {
-                if (check_selecttag.Checked) LenStr = text_epc.Text;
-                else LenStr = "";
-                Target = Convert.ToByte(LenStr.Length / 4);
+                if (check_selecttag.Checked) str = text_epc.Text;
+                else str = "";
+                Target = Convert.ToByte(str.Length / 4);
             }
-            byte[] Num_data = new byte[Target * 2];
-            Num_data = HexStringToByteArray(LenStr);
+            byte[] EPC = new byte[Target * 2];
+            EPC = HexStringToByteArray(str);
             if (C_Reserve.Checked) MemBank = 0x00;
             if (C_EPC.Checked) MemBank = 0x01;
             if (C_TID.Checked) MemBank = 0x02;
@@ -185,12 +185,12 @@ namespace UHFReader816Demo
                 return;
             }
             wordptr = HexStringToByteArray(text_WordPtr.Text);
-            ENum = Convert.ToByte(text_RWlen.Text);
+            RWLen = Convert.ToByte(text_RWlen.Text);
             fPassWord = HexStringToByteArray(text_AccessCode2.Text);
             int t;
             for (t = 0; t < 10; t++)
             {
-                fCmdRet = RWDev.ExtReadData_G2(ref fComAdr, Num_data, Target, MemBank, wordptr, ENum, fPassWord, maskflag, maskadr, masklen, maskdata, Numinventory_data, ref ferrorcode, frmcomportindex);
+                fCmdRet = RWDev.ExtReadData_G2(ref fComAdr, EPC, Target, MemBank, wordptr, RWLen, fPassWord, maskflag, maskadr, masklen, maskdata, Data, ref ferrorcode, frmcomportindex);
                 if (fCmdRet == 0x00)
                     break;
             }
@@ -208,9 +208,9 @@ namespace UHFReader816Demo
                 return;
             }
             
-            byte[] copy_Numinventory_data = new byte[ENum * 2];
-            Array.Copy(Numinventory_data, copy_Numinventory_data, ENum * 2);
-            text_WriteData.Text = ByteArrayToHexString(copy_Numinventory_data);
+            byte[] data = new byte[RWLen * 2];
+            Array.Copy(Data, data, RWLen * 2);
+            text_WriteData.Text = ByteArrayToHexString(data);
 
             string strLog = "扩展读标签成功 ";
 
@@ -222,7 +222,7 @@ namespace UHFReader816Demo
             byte Target;
             byte WordCnt = 0;
             byte MemBank = 0;
-            string LenStr = "";
+            string str = "";
             byte[] wordptr = new byte[2];
             byte maskflag = 0;
             byte[] maskadr = new byte[2];
@@ -245,12 +245,12 @@ namespace UHFReader816Demo
             }
             else
             {
-                if (check_selecttag.Checked) LenStr = text_epc.Text;
-                else LenStr = "";
-                Target = Convert.ToByte(LenStr.Length / 4);
+                if (check_selecttag.Checked) str = text_epc.Text;
+                else str = "";
+                Target = Convert.ToByte(str.Length / 4);
             }
-            byte[] Num_data = new byte[Target * 2];
-            Num_data = HexStringToByteArray(LenStr);
+            byte[] EPC = new byte[Target * 2];
+            EPC = HexStringToByteArray(str);
 
             if (C_Reserve.Checked) MemBank = 0x00;
             if (C_EPC.Checked) MemBank = 0x01;
@@ -283,7 +283,7 @@ namespace UHFReader816Demo
             int t;
             for (t = 0; t < 10; t++)
             {
-                fCmdRet = RWDev.ExtWriteData_G2(ref fComAdr, Num_data, WordCnt, Target, MemBank, wordptr, writedata, fPassWord,maskflag, maskadr, masklen, maskdata, ref ferrorcode, frmcomportindex);
+                fCmdRet = RWDev.ExtWriteData_G2(ref fComAdr, EPC, WordCnt, Target, MemBank, wordptr, writedata, fPassWord,maskflag, maskadr, masklen, maskdata, ref ferrorcode, frmcomportindex);
                 if (fCmdRet == 0x00)
                     break;
             }
