@@ -342,7 +342,6 @@ namespace UHFReader816Demo
 			}
 
 		
-			EPC=new byte[Num*2];
             EPC = HexStringToByteArray(str);
 			
 
@@ -384,7 +383,7 @@ namespace UHFReader816Demo
 
 				if(fCmdRet== 0xFC)
 				{
-					strErr = "读标签失败，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
+					strErr = "读标签失败，原因： 返回错误=0x" + Convert.ToString(ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
 				}
 				else
 				{
@@ -455,7 +454,6 @@ namespace UHFReader816Demo
                 Num = System.Convert.ToByte(str.Length / 4);
             }
 
-            EPC = new byte[Num * 2];
 
             EPC = HexStringToByteArray(str);
 
@@ -485,8 +483,7 @@ namespace UHFReader816Demo
             }
 
             Writedatalen = System.Convert.ToByte(str1.Length / 4);
-            byte[] Writedata = new byte[Writedatalen * 2 + 1];
-            Writedata = HexStringToByteArray(str1);
+            byte[] Writedata = HexStringToByteArray(str1);
             Wordptr = System.Convert.ToByte(text_WordPtr.Text, 16);
 
             fPassWord = HexStringToByteArray(text_AccessCode2.Text);
@@ -513,7 +510,7 @@ namespace UHFReader816Demo
 
                 if (fCmdRet == 0xFC)
                 {
-                    strErr = "写标签失败，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode, 16) + "(" + GetErrorCodeDesc(ferrorcode) + ")";
+                    strErr = "写标签失败，原因： 返回错误=0x" + Convert.ToString(ferrorcode, 16) + "(" + GetErrorCodeDesc(ferrorcode) + ")";
                 }
                 else
                 {
@@ -622,7 +619,6 @@ namespace UHFReader816Demo
 			}
 
 		
-			EPC=new byte[Num*2];
 			EPC=HexStringToByteArray(str);
 			
 
@@ -652,8 +648,7 @@ namespace UHFReader816Demo
 			}
 
 			Writedatalen=System.Convert.ToByte(str1.Length/4);
-			byte[] Writedata=new byte[Writedatalen*2+1];
-			Writedata=HexStringToByteArray(str1);
+			byte[] Writedata = HexStringToByteArray(str1);
 			Wordptr = System.Convert.ToByte(text_WordPtr.Text, 16);
 
             fPassWord = HexStringToByteArray(text_AccessCode2.Text);
@@ -681,7 +676,7 @@ namespace UHFReader816Demo
 
 				if(fCmdRet== 0xFC)
 				{
-					strErr = "块写标签失败，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
+					strErr = "块写标签失败，原因： 返回错误=0x" + Convert.ToString(ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
 				}
 				else
 				{
@@ -742,7 +737,6 @@ namespace UHFReader816Demo
 			}
 
 		
-			EPC=new byte[Num*2];
 			EPC=HexStringToByteArray(str);
 			
 
@@ -777,7 +771,7 @@ namespace UHFReader816Demo
 
 				if(fCmdRet== 0xFC)
 				{
-					strErr = "块擦除失败，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
+					strErr = "块擦除失败，原因： 返回错误=0x" + Convert.ToString(ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
 				}
 				else
 				{
@@ -847,8 +841,7 @@ namespace UHFReader816Demo
 			}
 
 		
-			byte[] Writedata=new byte[Ptr*2];
-			Writedata=HexStringToByteArray(str);
+			byte[] Writedata = HexStringToByteArray(str);
 
 			if(Edit_AccessCode6.Text.Length != 8)
 			{
@@ -915,7 +908,7 @@ namespace UHFReader816Demo
 
 				if(fCmdRet== 0xFC)
 				{
-					strErr = "设置读写保护状态，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
+					strErr = "设置读写保护状态，原因： 返回错误=0x" + Convert.ToString(ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
 				}
 				else
 				{
@@ -983,8 +976,7 @@ namespace UHFReader816Demo
 			}
 
 		
-			byte[] EPC=new byte[Ptr*2];
-			EPC=HexStringToByteArray(str);
+			byte[] EPC = HexStringToByteArray(str);
 
 			if(text_DestroyCode.Text.Length != 8)
 			{
@@ -1002,7 +994,7 @@ namespace UHFReader816Demo
 
 				if(fCmdRet== 0xFC)
 				{
-					strErr = "销毁标签失败，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
+					strErr = "销毁标签失败，原因： 返回错误=0x" + Convert.ToString(ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
 				}
 				else
 				{
@@ -1032,11 +1024,9 @@ namespace UHFReader816Demo
 						return;
 					}
 
-            byte Ilen = System.Convert.ToByte(text_WriteEPC.Text.Length / 2);
             byte WLen = System.Convert.ToByte(text_WriteEPC.Text.Length / 4);
 
-            byte[] Data = new byte[WLen];
-            Data = HexStringToByteArray(text_WriteEPC.Text);
+            byte[] Data = HexStringToByteArray(text_WriteEPC.Text);
 
             fPassWord = HexStringToByteArray(text_AccessCode3.Text);
 
@@ -1048,7 +1038,7 @@ namespace UHFReader816Demo
 
 				if(fCmdRet== 0xFC)
 				{
-					strErr = "写EPC号失败，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
+					strErr = "写EPC号失败，原因： 返回错误=0x" + Convert.ToString(ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
 				}
 				else
 				{
@@ -1122,8 +1112,7 @@ namespace UHFReader816Demo
 			}
 
 		
-			byte[] EPC=new byte[Ptr*2];
-			EPC=HexStringToByteArray(str);
+			byte[] EPC = HexStringToByteArray(str);
 
 			if(text_AccessCode4.Text.Length != 8)
 			{
@@ -1141,7 +1130,7 @@ namespace UHFReader816Demo
 
 				if(fCmdRet== 0xFC)
 				{
-					strErr = "设置单张读保护失败，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
+					strErr = "设置单张读保护失败，原因： 返回错误=0x" + Convert.ToString(ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
 				}
 				else
 				{
@@ -1177,7 +1166,7 @@ namespace UHFReader816Demo
 
 				if(fCmdRet== 0xFC)
 				{
-					strErr = "设置单张读保护(不需要EPC号)失败，原因： 返回错误=0x" + Convert.ToString((int)ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
+					strErr = "设置单张读保护(不需要EPC号)失败，原因： 返回错误=0x" + Convert.ToString(ferrorcode,16)+"(" + GetErrorCodeDesc(ferrorcode)+")";
 				}
 				else
 				{

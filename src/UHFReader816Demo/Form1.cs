@@ -173,8 +173,7 @@ namespace UHFReader816Demo
                 else str = "";
                 Target = Convert.ToByte(str.Length / 4);
             }
-            byte[] EPC = new byte[Target * 2];
-            EPC = HexStringToByteArray(str);
+            byte[] EPC = HexStringToByteArray(str);
             if (C_Reserve.Checked) MemBank = 0x00;
             if (C_EPC.Checked) MemBank = 0x01;
             if (C_TID.Checked) MemBank = 0x02;
@@ -249,8 +248,7 @@ namespace UHFReader816Demo
                 else str = "";
                 Target = Convert.ToByte(str.Length / 4);
             }
-            byte[] EPC = new byte[Target * 2];
-            EPC = HexStringToByteArray(str);
+            byte[] EPC = HexStringToByteArray(str);
 
             if (C_Reserve.Checked) MemBank = 0x00;
             if (C_EPC.Checked) MemBank = 0x01;
@@ -267,9 +265,8 @@ namespace UHFReader816Demo
                 MessageBox.Show("以字为单位输入.", "写");
                 return;
             }
-            WordCnt = Convert.ToByte((temp_string.Length / 4));
-            byte[] writedata = new byte[(WordCnt) * 2 + 1];
-            writedata = HexStringToByteArray(temp_string);
+            WordCnt = Convert.ToByte(temp_string.Length / 4);
+            byte[] writedata = HexStringToByteArray(temp_string);
             wordptr = HexStringToByteArray(text_WordPtr.Text);
             fPassWord = HexStringToByteArray(text_AccessCode2.Text);
 
@@ -306,16 +303,12 @@ namespace UHFReader816Demo
 
         private void btSetWorkTime_Click(object sender, EventArgs e)
         {
-            byte account = 0;
-            byte usetime = 0;
-
-            account = Convert.ToByte(comboBox_account.SelectedIndex);
-            usetime = Convert.ToByte(comboBox_usetime.SelectedIndex + 1);
+            byte account = Convert.ToByte(comboBox_account.SelectedIndex);
+            byte usetime = Convert.ToByte(comboBox_usetime.SelectedIndex + 1);
             fCmdRet = RWDev.SetWorkTime(ref fComAdr, account, usetime, frmcomportindex);
             if (fCmdRet != 0)
             {
-                string strLog = "";
-                strLog = "设置失败，原因： " + GetReturnCodeDesc(fCmdRet);
+                string strLog = "设置失败，原因： " + GetReturnCodeDesc(fCmdRet);
                 WriteLog(lrtxtLog, strLog, 1);
                 return;
             }
@@ -330,8 +323,7 @@ namespace UHFReader816Demo
             fCmdRet = RWDev.GetWorkTime(ref fComAdr, ref account, ref usetime, frmcomportindex);
             if (fCmdRet != 0)
             {
-                string strLog = "";
-                strLog = "读取失败，原因： " + GetReturnCodeDesc(fCmdRet);
+                string strLog = "读取失败，原因： " + GetReturnCodeDesc(fCmdRet);
                 WriteLog(lrtxtLog, strLog, 1);
                 return;
             }
