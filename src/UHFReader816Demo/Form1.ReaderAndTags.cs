@@ -791,7 +791,7 @@ namespace UHFReader816Demo
 
 			byte mem=0,Select=0;
 			string str = "";
-			byte Ptr;
+			byte Num;
 
             byte Maskmem = 0;
             byte[] Maskadr = new byte[2];
@@ -806,7 +806,7 @@ namespace UHFReader816Demo
 					return;
 				}
 
-				Ptr=0xFF;
+				Num=0xFF;
 
 				if(R_EPC.Checked)
 				{
@@ -837,11 +837,11 @@ namespace UHFReader816Demo
 				{
 					str="";
 				}
-				Ptr = System.Convert.ToByte(str.Length/4);
+				Num = System.Convert.ToByte(str.Length/4);
 			}
 
 		
-			byte[] Writedata = HexStringToByteArray(str);
+			byte[] EPC = HexStringToByteArray(str);
 
 			if(Edit_AccessCode6.Text.Length != 8)
 			{
@@ -900,7 +900,7 @@ namespace UHFReader816Demo
 				}
 			}
 
-            fCmdRet = UHF.RWDev.Lock_G2(ref fComAdr, Writedata, Ptr, mem, Select, fPassWord, Maskmem, Maskadr, Masklen, Maskdat, ref ferrorcode, frmcomportindex);
+            fCmdRet = UHF.RWDev.Lock_G2(ref fComAdr, EPC, Num, mem, Select, fPassWord, Maskmem, Maskadr, Masklen, Maskdat, ref ferrorcode, frmcomportindex);
 
 			if (fCmdRet!=0)
 			{
@@ -926,7 +926,7 @@ namespace UHFReader816Demo
 		private void btDestroyCard_Click(object sender, System.EventArgs e)
 		{
 			string str = "";
-			byte Ptr;
+			byte Num;
 
             byte Maskmem = 0;
             byte[] Maskadr = new byte[2];
@@ -941,7 +941,7 @@ namespace UHFReader816Demo
 					return;
 				}
 
-				Ptr=0xFF;
+				Num=0xFF;
 
 				if(R_EPC.Checked)
 				{
@@ -972,7 +972,7 @@ namespace UHFReader816Demo
 				{
 					str="";
 				}
-				Ptr = System.Convert.ToByte(str.Length/4);
+				Num = System.Convert.ToByte(str.Length/4);
 			}
 
 		
@@ -986,7 +986,7 @@ namespace UHFReader816Demo
 
             fPassWord = HexStringToByteArray(text_DestroyCode.Text);
 
-            fCmdRet = UHF.RWDev.KillTag_G2(ref fComAdr, EPC, Ptr, fPassWord, Maskmem, Maskadr, Masklen, Maskdat, ref ferrorcode, frmcomportindex);
+            fCmdRet = UHF.RWDev.KillTag_G2(ref fComAdr, EPC, Num, fPassWord, Maskmem, Maskadr, Masklen, Maskdat, ref ferrorcode, frmcomportindex);
 
 			if (fCmdRet!=0)
 			{
@@ -1062,7 +1062,7 @@ namespace UHFReader816Demo
 		private void btSetReadProtect_G2_Click(object sender, System.EventArgs e)
 		{
 			string str = "";
-			byte Ptr;
+			byte Num;
 
             byte Maskmem = 0;
             byte[] Maskadr = new byte[2];
@@ -1077,7 +1077,7 @@ namespace UHFReader816Demo
 					return;
 				}
 
-				Ptr=0xFF;
+				Num=0xFF;
 
 				if(R_EPC.Checked)
 				{
@@ -1108,7 +1108,7 @@ namespace UHFReader816Demo
 				{
 					str="";
 				}
-				Ptr = System.Convert.ToByte(str.Length/4);
+				Num = System.Convert.ToByte(str.Length/4);
 			}
 
 		
@@ -1122,7 +1122,7 @@ namespace UHFReader816Demo
 
             fPassWord = HexStringToByteArray(text_AccessCode4.Text);
 
-            fCmdRet = UHF.RWDev.SetPrivacyByEPC_G2(ref fComAdr, EPC, Ptr, fPassWord, Maskmem, Maskadr, Masklen, Maskdat, ref ferrorcode, frmcomportindex);
+            fCmdRet = UHF.RWDev.SetPrivacyByEPC_G2(ref fComAdr, EPC, Num, fPassWord, Maskmem, Maskadr, Masklen, Maskdat, ref ferrorcode, frmcomportindex);
 
 			if (fCmdRet!=0)
 			{
