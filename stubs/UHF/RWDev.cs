@@ -47,13 +47,13 @@ namespace UHF
 			return ret;
 		}
 
-		public static int GetReaderInformation(ref byte adr, byte[] versionInfo, ref byte readerType, ref byte trType, ref byte dmaxfre, ref byte dminfre, ref byte powerdBm, ref byte beepEn, ref byte scanTime, ref byte ant, ref byte auxInterface, ref byte auxInterfaceBaudRate, int handle)
+		public static int GetReaderInformation(ref byte adr, byte[] versionInfo, ref byte readerType, ref byte freBand, ref byte dmaxfre, ref byte dminfre, ref byte powerdBm, ref byte beepEn, ref byte scanTime, ref byte ant, ref byte auxInterface, ref byte auxInterfaceBaudRate, int handle)
 		{
 			int ret = Check(ref adr, handle);
 			if (ret != 0) return ret;
 			reader.Version.CopyTo(versionInfo, 0);
 			readerType = 0x16;
-			trType = 0x02;
+			freBand = 0x02;
 			beepEn = 1;
 			ant = 1;
 			dmaxfre = reader.MaxFre;
